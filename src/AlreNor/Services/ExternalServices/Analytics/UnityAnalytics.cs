@@ -3,6 +3,7 @@ using UnityEngine.Analytics;
 
 namespace AlreNor.Services.ExternalServices.Analytics
 {
+    using Analytics = UnityEngine.Analytics.Analytics;
     public class UnityAnalytics : IAnalyticsProvider
     {
         public UnityAnalytics()

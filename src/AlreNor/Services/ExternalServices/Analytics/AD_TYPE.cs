@@ -1,0 +1,9 @@
+namespace AlreNor.Services.ExternalServices.Analytics
+{
+    public enum AD_TYPE
+    {
+        Banner,
+        Interstitial,
+        Rewarded,
+    }
+}

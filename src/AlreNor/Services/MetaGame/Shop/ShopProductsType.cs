@@ -1,0 +1,9 @@
+namespace AlreNor.Services.MetaGame.Shop
+{
+    public enum ShopProductsType
+    {
+        Classic,
+        Rewarded,
+        Noads,
+    }
+}
