@@ -1,0 +1,3 @@
+public enum GameMode { STAGE, INFINITE }
+
+public enum REWARDEDTYPE { STAGE, INFINITE }
