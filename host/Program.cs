@@ -112,6 +112,8 @@ public static class Program
         {
             var text = o.GetComponent<Text>()?.text ?? o.GetComponent<TextMeshProUGUI>()?.text;
             bool isButton = o.GetComponent<Button>() != null;
+            var snap = o.GetComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
+            if (snap != null) Console.WriteLine("page " + (snap.CurrentPage + 1) + " of " + snap._screensContainer.childCount);
             if (text == null && !isButton) continue;
             seen[o.name] = seen.TryGetValue(o.name, out var n) ? n + 1 : 1;
             Console.WriteLine((isButton ? "[" + o.name + (seen[o.name] > 1 ? " " + seen[o.name] : "") + "]" : o.name) + (text != null ? ": " + text : ""));
