@@ -32,9 +32,6 @@ namespace GamingCloudServer
             }
         }
 
-        // Tests: forget the player's state (it is loaded again from the catalog).
-        internal static void Reset() { lock (Gate) _catalog = null; }
-
         static void Load()
         {
             if (_catalog != null) return;
@@ -134,7 +131,6 @@ namespace GamingCloudServer
                 ?? throw Fail("no " + (claimed ? "claimed" : "unclaimed") + " achievement grants " + productId);
             var o = a.DeepClone().AsObject();
             o["claimed"] = claimed;
-            o["value"] = _values.TryGetValue((string)a["key"], out var v) ? v : 0;
             return o;
         }
     }

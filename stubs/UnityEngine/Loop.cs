@@ -14,7 +14,6 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new();
-        internal Coroutine wait;
         internal float until;
         internal bool real, done;
         internal int frame;
@@ -42,7 +41,7 @@ namespace UnityEngine
             foreach (var b in bs) if (b && b.on && !b.started) { b.started = true; Call(b, "Start"); }
             foreach (var b in bs) if (b && b.on && b.started) Call(b, "Update");
             foreach (var c in co.ToArray())
-                if (!c.done && c.frame < frame && (c.wait == null || c.wait.done) && (c.real ? Time.unscaledTime : Time.time) + 1e-5f >= c.until) Step(c);
+                if (!c.done && c.frame < frame && (c.real ? Time.unscaledTime : Time.time) + 1e-5f >= c.until) Step(c);
             co.RemoveAll(c => c.done);
             while (pending.Count > 0) { var p = pending.ToArray(); pending.Clear(); foreach (var o in p) DestroyNow(o); }
             objects.RemoveAll(g => g.dead);
@@ -164,11 +163,10 @@ namespace UnityEngine
                 if (c.done) break;
                 if (!more) { c.stack.Pop(); c.done = c.stack.Count == 0; continue; }
                 var y = top.Current;
-                c.until = 0; c.real = false; c.wait = null;
+                c.until = 0; c.real = false;
                 if (y is IEnumerator e2) { c.stack.Push(e2); continue; }
                 if (y is WaitForSeconds w) c.until = Time.time + w.s;
                 else if (y is WaitForSecondsRealtime r) { c.real = true; c.until = Time.unscaledTime + r.s; }
-                else if (y is Coroutine o) c.wait = o;
                 return;
             }
         }

@@ -114,7 +114,6 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.Start(this, routine);
         public void StopCoroutine(IEnumerator routine) { foreach (var c in EngineLoop.co) if (ReferenceEquals(c.owner, this) && c.root == routine) c.done = true; }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() { foreach (var c in EngineLoop.co) if (ReferenceEquals(c.owner, this)) c.done = true; }
     }
 
