@@ -29,13 +29,6 @@ namespace RSG
         Exception _error;
         List<Action> _waiting = new List<Action>();
 
-        public Promise() { }
-
-        public Promise(Action<Action<T>, Action<Exception>> resolver)
-        {
-            try { resolver(Resolve, Reject); } catch (Exception e) { if (_state == 0) Reject(e); }
-        }
-
         public static IPromise<T> Resolved(T value) { var p = new Promise<T>(); p.Resolve(value); return p; }
         public static IPromise<T> Rejected(Exception ex) { var p = new Promise<T>(); p.Reject(ex); return p; }
 
