@@ -175,10 +175,11 @@ public class JobTests
         var first = Run("click Play; down 540 600; hit Spike", data).Output;
         Assert.Contains("[Facebook] game attempt 1 {mode=STAGE, level=0}", first);
         Assert.Contains("[GameAnalytics] design game attempt", first);
-        Assert.Contains("[UnityAnalytics] game attempt {mode=STAGE, level=0}", first);
-        Assert.Contains("[Tenjin] game attempt", first);
+        Assert.Contains("[UnityAnalytics] game attempt {mode=STAGE, level=0, value=1}", first);
+        Assert.Contains("[Tenjin] game attempt 1", first);
         var second = Run("click Play; down 540 600; hit Spike", data).Output;
         Assert.Contains("[Facebook] game attempt 2 {mode=STAGE, level=0}", second);
+        Assert.Contains("[GameAnalytics] design game attempt 2", second);
     }
 
     [Fact]

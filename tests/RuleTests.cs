@@ -147,10 +147,9 @@ public sealed class RuleTests : IDisposable
     }
 
     [Fact]
-    public void FacebookAndUnityProviders_SplitColonKeys_FacebookTakesTheFloatValueOutOfTheSharedDictionary()
+    public void FacebookAndUnityProviders_SplitColonKeys_FacebookSendsTheFloatValue()
     {
-        var shared = new Dictionary<string, object> { ["value"] = 3f, ["x"] = "y" };
-        new FacebookAnalytics().SendEvent("a:b:c", shared);
+        new FacebookAnalytics().SendEvent("a:b:c", new Dictionary<string, object> { ["value"] = 3f, ["x"] = "y" });
         new FacebookAnalytics().SendEvent("plain", null);
         new UnityAnalytics().SendEvent("u:v:w:z", null);
 
@@ -158,9 +157,6 @@ public sealed class RuleTests : IDisposable
         Assert.Contains("[Facebook] a 3 {x=y, name=b, key2=c}", lines);
         Assert.Contains("[Facebook] plain {}", lines);
         Assert.Contains("[UnityAnalytics] u {name=v, key2=w, key3=z}", lines);
-        Assert.False(shared.ContainsKey("value"));
-        Assert.Equal("b", shared["name"]);
-        Assert.Equal("c", shared["key2"]);
     }
 
     [Theory]
@@ -184,12 +180,19 @@ public sealed class RuleTests : IDisposable
     }
 
     [Fact]
-    public void AnalyticsCenter_BoxesTheValueAsFloat_AndLogsAProviderFailureWithoutStoppingTheOthers()
+    public void AnalyticsCenter_EveryProviderGetsTheFloatValue_TheCallersDictionaryStaysAsGiven_AndAProviderFailureStopsNoOther()
     {
         StartAnalytics();
-        AnalyticsCenter.SendEvent("rt float " + _id, 7f);
+        var caller = new Dictionary<string, object> { ["level"] = 4 };
+        AnalyticsCenter.SendEvent("rt float " + _id, 7f, caller);
+        AnalyticsCenter.SendEvent("rt plain " + _id, caller);  // as "game reached" follows "game attempt"
         var lines = Lines();
-        Assert.Contains("[Facebook] rt float " + _id + " 7 {}", lines);  // Facebook casts the boxed value to float
+        // Facebook casts the boxed value to float and takes it out of its copy; the providers after it still get it.
+        Assert.Contains("[Facebook] rt float " + _id + " 7 {level=4}", lines);
+        Assert.Contains("[GameAnalytics] design rt float " + _id + " 7", lines);
+        Assert.Contains("[Tenjin] rt float " + _id + " 7", lines);
+        Assert.Contains("[UnityAnalytics] rt plain " + _id + " {level=4}", lines);
+        Assert.Contains("[Tenjin] rt plain " + _id, lines);
         Assert.DoesNotContain(lines, l => l.StartsWith("Exception: "));
 
         // Facebook, the first provider, cannot cast a boxed int: logged, and the others still get the event.

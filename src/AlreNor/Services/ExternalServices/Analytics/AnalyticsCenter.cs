@@ -23,7 +23,7 @@ namespace AlreNor.Services.ExternalServices.Analytics
                 provider.Init();
         }
 
-        // All providers get the same dictionary, in turn (a provider may change it for the next ones).
+        // Each provider gets its own copy of the parameters, so what one changes the others do not see.
         // A provider's exception is logged and does not stop the others.
         public static void SendEvent(string key, Dictionary<string, object> parameters = null)
         {
@@ -33,7 +33,7 @@ namespace AlreNor.Services.ExternalServices.Analytics
                 try
                 {
                     if (provider.IsReady)
-                        provider.SendEvent(key, parameters);
+                        provider.SendEvent(key, new Dictionary<string, object>(parameters));
                 }
                 catch (Exception e)
                 {
@@ -42,12 +42,12 @@ namespace AlreNor.Services.ExternalServices.Analytics
             }
         }
 
-        // The value goes under "value", boxed as a float.
+        // The value goes under "value", boxed as a float, in a copy: the caller's dictionary is left as it was.
         public static void SendEvent(string key, float value, Dictionary<string, object> parameters = null)
         {
-            parameters = parameters ?? new Dictionary<string, object>();
-            parameters["value"] = value;
-            SendEvent(key, parameters);
+            var withValue = parameters == null ? new Dictionary<string, object>() : new Dictionary<string, object>(parameters);
+            withValue["value"] = value;
+            SendEvent(key, withValue);
         }
     }
 }

@@ -41,8 +41,6 @@ namespace AlreNor.Services.ExternalServices.Analytics
                     if (i == 1)
                         parameterKey = "name";
 
-                    // Writes into the caller's dictionary, so the split parts stay visible to
-                    // later providers.
                     parameters[parameterKey] = splitKey[i];
                 }
             }
@@ -52,8 +50,6 @@ namespace AlreNor.Services.ExternalServices.Analytics
                 // The value must be boxed as float; an int or double boxed value throws on this
                 // cast.
                 eventValue = (float)parameters["value"];
-                // Removing the value mutates the shared dictionary, so providers called afterwards
-                // no longer see it.
                 parameters.Remove("value");
             }
             else
