@@ -117,9 +117,10 @@ public class PlayerController : MonoBehaviour
 
     public void Revive()
     {
-        IsDie = false;
+        IsDie = IsRuningLevel = false;
         transform.position = _dashOrigin;
         _velocity = Vector2.zero;
         EventListenerCenter.GetPool("player").SetValueAndForceNotify("die", false);
+        EventListenerCenter.GetPool("player").SetValueAndForceNotify("isRunningLevel", false);
     }
 }

@@ -37,10 +37,12 @@ public class JobTests
     [Fact]
     public void Job03_DeathPanelRevivesByAdRestartsOrGoesHome()
     {
-        var s = Run("click Play; down 540 600; hit Spike; show; click Revive; show; hit Spike; click Restart; show; hit Spike; click Home; show");
+        var s = Run("click Play; down 540 600; up 540 1400; frame 20; hit Spike; show; click Revive; frame 30; show; hit Spike; click Restart; show; hit Spike; click Home; show");
         Assert.Contains("[Revive]", s.Shows[0]);
         Assert.Contains("[AdNetwork] revive: rewarded ad watched to the end", s.Output);
         Assert.DoesNotContain("[Revive]", s.Shows[1]);
+        Assert.Contains("[Pause]", s.Shows[1]);  // the in-game UI is back, the player waits where its dash began
+        Assert.Equal(0f, s.Place(1).py);
         Assert.Contains("[Pause]", s.Shows[2]);
         Assert.DoesNotContain("[Revive]", s.Shows[2]);
         Assert.Equal((0f, 0f), (s.Place(2).px, s.Place(2).py));
