@@ -59,6 +59,14 @@ public static class Program
                 if (w[1] != "escape") { Console.WriteLine("unknown key " + w[1]); return; }
                 Input.PressKey(KeyCode.Escape);
                 break;
+            case "network":
+                if (w[1] != "off" && w[1] != "on") { Console.WriteLine("unknown network " + w[1]); return; }
+                Application.internetReachability = w[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+                break;
+            case "app":
+                if (w[1] != "pause" && w[1] != "resume") { Console.WriteLine("unknown app " + w[1]); return; }
+                EngineLoop.ApplicationPause(w[1] == "pause");
+                break;
             case "hit":
                 var other = Active(w[1]).FirstOrDefault();
                 if (other == null) { Console.WriteLine("no active object " + w[1]); return; }

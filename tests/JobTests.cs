@@ -104,7 +104,7 @@ public class JobTests
     [Fact]
     public void Job08_ShopPagesByTagLockedTextAndDoubleClickPlays()
     {
-        var s = Run("click Shop; show; click ClassicSlot 2; show; click ClassicSlot 1; show; click ClassicSlot 1; show");
+        var s = Run("click Shop; show; click ClassicSlot 2; show; click NoadsSlot; show; click ClassicSlot 1; show; click ClassicSlot 1; show");
         var shop = s.Shows[0];
         var titles = shop.Split('\n').Where(l => l is "Title: Classic" or "Title: Rewarded" or "Title: Legendary");
         Assert.Equal(new[] { "Title: Classic", "Title: Rewarded", "Title: Legendary" }, titles);
@@ -114,19 +114,21 @@ public class JobTests
         Assert.Equal("Title: selected", LineAfter(shop, "[ClassicSlot(Clone)]"));
         Assert.Equal("Title: ", LineAfter(shop, "[ClassicSlot(Clone) 2]"));
         Assert.Contains("Text: Play 5 games", s.Shows[1]);
+        Assert.Contains("Text: Press 20 buttons", s.Shows[2]);  // the locked legendary skin's achievement
         // The first click on the selected slot only marks it; the second plays.
-        Assert.Contains("[ClassicSlot(Clone)]", s.Shows[2]);
-        Assert.DoesNotContain("Play 5 games", s.Shows[2]);
-        Assert.Contains("[Pause]", s.Shows[3]);
-        Assert.DoesNotContain("ClassicSlot", s.Shows[3]);
+        Assert.Contains("[ClassicSlot(Clone)]", s.Shows[3]);
+        Assert.DoesNotContain("Press 20 buttons", s.Shows[3]);
+        Assert.Contains("[Pause]", s.Shows[4]);
+        Assert.DoesNotContain("ClassicSlot", s.Shows[4]);
     }
 
     [Fact]
-    public void Job09_RewardedSkinIsSelectedAfterItsAd()
+    public void Job09_RewardedSkinWaitsForTheNetworkAndIsSelectedAfterItsAd()
     {
-        var s = Run("click Shop; click RewardedSlot 1; show");
+        var s = Run("click Shop; network off; frame 40; click RewardedSlot 1; show; network on; frame 40; click RewardedSlot 1; show");
+        Assert.Equal("AdLoading: Loading ad", LineAfter(s.Shows[0], "[RewardedSlot(Clone)]"));
         Assert.Contains("[AdNetwork] shop: rewarded ad watched to the end", s.Output);
-        var shop = s.Shows[0];
+        var shop = s.Shows[1];
         Assert.Equal("Title: selected", LineAfter(shop, "[RewardedSlot(Clone)]"));
         Assert.Equal("Title: complete", LineAfter(shop, "[ClassicSlot(Clone)]"));
         Assert.Equal("WatchAd: Watch an ad", LineAfter(shop, "[RewardedSlot(Clone) 2]"));
@@ -171,7 +173,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13_FourProvidersGetEventsAttemptsCountAcrossRestart()
+    public void Job13_FourProvidersGetEventsAttemptsCountAcrossRestartTenjinReconnectsOnResume()
     {
         var data = NewDataFolder();
         var first = Run("click Play; down 540 600; hit Spike", data).Output;
@@ -179,9 +181,10 @@ public class JobTests
         Assert.Contains("[GameAnalytics] design game attempt", first);
         Assert.Contains("[UnityAnalytics] game attempt {mode=STAGE, level=0, value=1}", first);
         Assert.Contains("[Tenjin] game attempt 1", first);
-        var second = Run("click Play; down 540 600; hit Spike", data).Output;
+        var second = Run("click Play; down 540 600; hit Spike; app pause; app resume", data).Output;
         Assert.Contains("[Facebook] game attempt 2 {mode=STAGE, level=0}", second);
         Assert.Contains("[GameAnalytics] design game attempt 2", second);
+        Assert.Contains("[Tenjin] connect", second.Split("> app resume")[1]);
     }
 
     [Fact]
