@@ -10,24 +10,41 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent
     {
-        readonly List<UnityAction> calls = new();
-        public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void Invoke() { foreach (var c in calls.ToArray()) c(); }
+        readonly List<UnityAction> _calls = new List<UnityAction>();
+        public void AddListener(UnityAction call) => _calls.Add(call);
+
+        public void Invoke()
+        {
+            foreach (var call in _calls.ToArray())
+            {
+                call();
+            }
+        }
     }
 }
 
 namespace UnityEngine.UI
 {
-    public class Text : MonoBehaviour { public string text = ""; public Color color = Color.black; }
+    public class Text : MonoBehaviour
+    {
+        public string text = "";
+        public Color color = Color.black;
+    }
 
-    public class Image : MonoBehaviour { public Color color = Color.white; public Sprite sprite; }
+    public class Image : MonoBehaviour
+    {
+        public Color color = Color.white;
+        public Sprite sprite;
+    }
 
-    public class Button : MonoBehaviour { public UnityEvent onClick = new(); }
+    public class Button : MonoBehaviour
+    {
+        public UnityEvent onClick = new UnityEvent();
+    }
 
     public class GridLayoutGroup : MonoBehaviour
     {
         public Vector2 cellSize = new Vector2(100, 100), spacing;
-        public RectOffset padding = new();
+        public RectOffset padding = new RectOffset();
     }
 }
