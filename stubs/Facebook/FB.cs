@@ -10,7 +10,6 @@ namespace Facebook.Unity
     public class AccessToken
     {
         public string TokenString { get; internal set; }
-        public string UserId { get; internal set; }
     }
 
     public interface ILoginResult
@@ -42,9 +41,9 @@ namespace Facebook.Unity
         public static void LogInWithReadPermissions(IEnumerable<string> perms, FacebookDelegate<ILoginResult> callback)
         {
             var result = IsInitialized
-                ? new LoginResult { AccessToken = new AccessToken { TokenString = "local-test-token", UserId = "local-test-user" } }
+                ? new LoginResult { AccessToken = new AccessToken { TokenString = "local-test-token" } }
                 : new LoginResult { Error = "FB.Init was not called" };
-            Console.WriteLine("[Facebook] login " + (result.Error ?? result.AccessToken.UserId));
+            Console.WriteLine("[Facebook] login " + (result.Error ?? "local-test-user"));
             callback?.Invoke(result);
         }
 

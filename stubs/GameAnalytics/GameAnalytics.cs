@@ -3,9 +3,9 @@ using System;
 
 namespace GameAnalyticsSDK
 {
-    public enum GAProgressionStatus { Undefined, Start, Complete, Fail }
+    public enum GAProgressionStatus { Start, Complete, Fail }
 
-    public enum GAResourceFlowType { Undefined, Source, Sink }
+    public enum GAResourceFlowType { Source, Sink }
 
     public class GameAnalytics : UnityEngine.MonoBehaviour
     {

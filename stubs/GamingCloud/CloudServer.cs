@@ -8,130 +8,168 @@ namespace GamingCloudServer
 {
     public static class CloudServer
     {
-        static readonly object Gate = new object();
         static JsonObject _catalog;
         static HashSet<string> _owned;                  // product ids
         static HashSet<JsonNode> _claimed;              // achievement entries of the catalog
         static Dictionary<string, string> _activated;   // category -> product id
-        static Dictionary<string, int> _values;         // achievement key -> last value
         static bool _anonymous;
-        static int _sessions;
 
-        // Answers JSON for a route and a JSON body; {"error":"text"} when refused.
+        // Answers JSON for a route and a JSON object body; {"error":"text"} when refused.
         public static string Handle(string route, string json)
         {
-            lock (Gate)
+            try
             {
-                try
-                {
-                    Load();
-                    var body = string.IsNullOrWhiteSpace(json) ? new JsonObject() : JsonNode.Parse(json) as JsonObject;
-                    return Route(route, body ?? throw Fail("the body is not a JSON object")).ToJsonString();
-                }
-                catch (Exception e) { return new JsonObject { ["error"] = e.Message }.ToJsonString(); }
+                Load();
+                return Route(route, JsonNode.Parse(json).AsObject()).ToJsonString();
+            }
+            catch (Exception e)
+            {
+                return new JsonObject { ["error"] = e.Message }.ToJsonString();
             }
         }
 
         static void Load()
         {
             if (_catalog != null) return;
-            using (var s = typeof(CloudServer).Assembly.GetManifestResourceStream("cloud.json"))
-                _catalog = JsonNode.Parse(s).AsObject();
-            _owned = new HashSet<string>(); _claimed = new HashSet<JsonNode>();
-            _activated = new Dictionary<string, string>(); _values = new Dictionary<string, int>();
-            _anonymous = true; _sessions = 0;
-            foreach (var (category, p) in Products())
+            using (var stream = typeof(CloudServer).Assembly.GetManifestResourceStream("cloud.json"))
+                _catalog = JsonNode.Parse(stream).AsObject();
+            _owned = new HashSet<string>();
+            _claimed = new HashSet<JsonNode>();
+            _activated = new Dictionary<string, string>();
+            _anonymous = true;
+            foreach (var (category, product) in Products())
             {
-                if ((bool?)p["owned"] == true) _owned.Add((string)p["id"]);
-                if ((bool?)p["activated"] == true) _activated[category] = (string)p["id"];
+                if ((bool?)product["owned"] == true)
+                    _owned.Add((string)product["id"]);
+                if ((bool?)product["activated"] == true)
+                    _activated[category] = (string)product["id"];
             }
         }
 
-        static JsonNode Route(string route, JsonObject q) => route switch
+        static JsonObject Route(string route, JsonObject body)
         {
-            "sdk/init" => new JsonObject { ["session"] = "session-" + ++_sessions },
-            "account/profile" => Profile(),
-            "account/facebook" => Facebook(Text(q, "token")),
-            "friendship/importFacebook" => _anonymous ? throw Fail("the player is anonymous")
-                : new JsonObject { ["imported"] = _catalog["friends"].AsArray().Count },
-            "apps/list" => new JsonObject { ["apps"] = _catalog["apps"].DeepClone() },
-            "shop/category" => Category(Text(q, "name")),
-            "shop/activate" => Activate(Find(Text(q, "productId"))),
-            "shop/unlock" => Unlock(Find(Text(q, "productId"))),
-            "achievements/claim" => Claim(Text(q, "key"), Arg<int>(q, "value")),
-            "achievements/threshold" => Threshold(Text(q, "productId"), Arg<bool>(q, "claimed")),
-            _ => throw Fail("unknown route: " + route)
-        };
+            switch (route)
+            {
+                case "sdk/init":
+                    return new JsonObject();
+                case "account/profile":
+                    return Profile();
+                case "account/facebook":
+                    Text(body, "token"); // refused without a token
+                    _anonymous = false;
+                    return Profile();
+                case "friendship/importFacebook":
+                    if (_anonymous)
+                        throw Fail("the player is anonymous");
+                    return new JsonObject { ["imported"] = _catalog["friends"].AsArray().Count };
+                case "apps/list":
+                    return new JsonObject { ["apps"] = _catalog["apps"].DeepClone() };
+                case "shop/category":
+                    return Category(Text(body, "name"));
+                case "shop/activate":
+                    return Activate(Find(Text(body, "productId")));
+                case "shop/unlock":
+                    return Unlock(Find(Text(body, "productId")));
+                case "achievements/claim":
+                    return Claim(Text(body, "key"), Arg<int>(body, "value"));
+                case "achievements/threshold":
+                    return Threshold(Text(body, "productId"), Arg<bool>(body, "claimed"));
+                default:
+                    throw Fail("unknown route: " + route);
+            }
+        }
 
         static Exception Fail(string message) => new InvalidOperationException(message);
 
-        static T Arg<T>(JsonObject q, string key)
+        static T Arg<T>(JsonObject body, string key)
         {
-            try { return q[key].GetValue<T>(); } catch { throw Fail(key + " is missing or invalid"); }
+            try
+            {
+                return body[key].GetValue<T>();
+            }
+            catch
+            {
+                throw Fail(key + " is missing or invalid");
+            }
         }
 
-        static string Text(JsonObject q, string key) => Arg<string>(q, key) is var s && s != "" ? s : throw Fail(key + " is empty");
-
-        static JsonObject Profile() => new JsonObject
+        static string Text(JsonObject body, string key)
         {
-            ["id"] = _catalog["player"]["id"].DeepClone(), ["name"] = _catalog["player"]["name"].DeepClone(), ["anonymous"] = _anonymous
-        };
+            string text = Arg<string>(body, key);
+            if (text == "")
+                throw Fail(key + " is empty");
+            return text;
+        }
 
-        static JsonObject Facebook(string token) { _anonymous = false; return Profile(); }
+        static JsonObject Profile() => new JsonObject { ["name"] = _catalog["player"]["name"].DeepClone(), ["anonymous"] = _anonymous };
 
-        static IEnumerable<(string, JsonObject)> Products() =>
+        static IEnumerable<(string category, JsonObject product)> Products() =>
             from c in _catalog["categories"].AsObject() from p in c.Value.AsArray() select (c.Key, p.AsObject());
 
-        static (string category, JsonObject p) Find(string id) =>
-            Products().FirstOrDefault(x => (string)x.Item2["id"] == id) is var f && f.Item2 != null ? f : throw Fail("unknown product: " + id);
-
-        static JsonObject P((string category, JsonObject p) x)
+        static (string category, JsonObject product) Find(string id)
         {
-            var o = x.p.DeepClone().AsObject();
-            var id = (string)o["id"];
-            o["owned"] = _owned.Contains(id);
-            o["activated"] = _activated.TryGetValue(x.category, out var a) && a == id;
-            return o;
-        }
-
-        static JsonObject Category(string name) =>
-            _catalog["categories"][name] == null ? throw Fail("unknown category: " + name) : new JsonObject
+            foreach (var entry in Products())
             {
-                ["name"] = name, ["products"] = new JsonArray(Products().Where(x => x.Item1 == name).Select(x => (JsonNode)P(x)).ToArray())
-            };
-
-        static JsonObject Activate((string category, JsonObject p) x)
-        {
-            var id = (string)x.p["id"];
-            if (!_owned.Contains(id)) throw Fail("product not owned: " + id);
-            _activated[x.category] = id;
-            return P(x);
+                if ((string)entry.product["id"] == id)
+                    return entry;
+            }
+            throw Fail("unknown product: " + id);
         }
 
-        static JsonObject Unlock((string, JsonObject p) x) { _owned.Add((string)x.p["id"]); return P(x); }
+        // The catalog's product with the player's owned and activated state.
+        static JsonObject WithState((string category, JsonObject product) entry)
+        {
+            var answer = entry.product.DeepClone().AsObject();
+            var id = (string)answer["id"];
+            answer["owned"] = _owned.Contains(id);
+            answer["activated"] = _activated.TryGetValue(entry.category, out string activatedId) && activatedId == id;
+            return answer;
+        }
+
+        static JsonObject Category(string name)
+        {
+            if (_catalog["categories"][name] == null)
+                throw Fail("unknown category: " + name);
+            var products = Products().Where(x => x.category == name).Select(x => (JsonNode)WithState(x)).ToArray();
+            return new JsonObject { ["products"] = new JsonArray(products) };
+        }
+
+        static JsonObject Activate((string category, JsonObject product) entry)
+        {
+            var id = (string)entry.product["id"];
+            if (!_owned.Contains(id))
+                throw Fail("product not owned: " + id);
+            _activated[entry.category] = id;
+            return WithState(entry);
+        }
+
+        static JsonObject Unlock((string category, JsonObject product) entry)
+        {
+            _owned.Add((string)entry.product["id"]);
+            return WithState(entry);
+        }
 
         static IEnumerable<JsonNode> Achievements() => _catalog["achievements"].AsArray();
 
-        // Stores the value, then grants every unclaimed achievement of that key whose threshold it reaches.
+        // Grants every unclaimed achievement of that key whose threshold the value reaches.
         static JsonObject Claim(string key, int value)
         {
-            _values[key] = value;
             var granted = new JsonArray();
-            foreach (var a in Achievements().Where(a => (string)a["key"] == key && (int)a["threshold"] <= value && !_claimed.Contains(a)).ToList())
+            var reached = Achievements().Where(a => (string)a["key"] == key && (int)a["threshold"] <= value && !_claimed.Contains(a)).ToList();
+            foreach (var achievement in reached)
             {
-                _claimed.Add(a);
-                granted.Add(Unlock(Find((string)a["productId"])));
+                _claimed.Add(achievement);
+                granted.Add(Unlock(Find((string)achievement["productId"])));
             }
             return new JsonObject { ["products"] = granted };
         }
 
         static JsonObject Threshold(string productId, bool claimed)
         {
-            var a = Achievements().FirstOrDefault(x => (string)x["productId"] == productId && _claimed.Contains(x) == claimed)
-                ?? throw Fail("no " + (claimed ? "claimed" : "unclaimed") + " achievement grants " + productId);
-            var o = a.DeepClone().AsObject();
-            o["claimed"] = claimed;
-            return o;
+            var achievement = Achievements().FirstOrDefault(a => (string)a["productId"] == productId && _claimed.Contains(a) == claimed);
+            if (achievement == null)
+                throw Fail("no " + (claimed ? "claimed" : "unclaimed") + " achievement grants " + productId);
+            return achievement.DeepClone().AsObject();
         }
     }
 }

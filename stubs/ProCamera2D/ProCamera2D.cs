@@ -4,9 +4,18 @@ using UnityEngine;
 
 namespace Com.LuisPedroFonseca.ProCamera2D
 {
-    public class ProCamera2D : MonoBehaviour { public List<CameraTarget> CameraTargets = new(); }
+    public class ProCamera2D : MonoBehaviour
+    {
+        public List<CameraTarget> CameraTargets = new List<CameraTarget>();
+    }
 
-    public class CameraTarget { public Vector2 TargetOffset; }
+    public class CameraTarget
+    {
+        public Vector2 TargetOffset;
+    }
 
-    public class ProCamera2DNumericBoundaries : MonoBehaviour { public float LeftBoundary, RightBoundary; }
+    public class ProCamera2DNumericBoundaries : MonoBehaviour
+    {
+        public float LeftBoundary, RightBoundary;
+    }
 }

@@ -13,8 +13,10 @@ namespace Store
         public static void Purchase(string productId, Action<string> onPaid, Action<string> onFailed)
         {
             Console.WriteLine("[Store] purchase " + productId + (AnswersPaid ? ": paid" : ": unpaid"));
-            if (AnswersPaid) onPaid?.Invoke(productId);
-            else onFailed?.Invoke("unpaid");
+            if (AnswersPaid)
+                onPaid?.Invoke(productId);
+            else
+                onFailed?.Invoke("unpaid");
         }
     }
 }

@@ -6,7 +6,12 @@ public static class Tenjin
 {
     static BaseTenjin _instance;
 
-    public static BaseTenjin getInstance(string apiKey) => _instance ??= new BaseTenjin();
+    public static BaseTenjin getInstance(string apiKey)
+    {
+        if (_instance == null)
+            _instance = new BaseTenjin();
+        return _instance;
+    }
 }
 
 public class BaseTenjin
