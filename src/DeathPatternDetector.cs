@@ -16,7 +16,8 @@ public class DeathPatternDetector : MonoBehaviour
         {
             var child = parent.GetChild(i);
             if (!child || child.position.y > _player.position.y) continue;
-            if (best == null || child.position.y > best.position.y) best = child;
+            if (best == null || child.position.y > best.position.y)
+                best = child;
         }
         return best;
     }

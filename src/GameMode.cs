@@ -1,3 +1,11 @@
-public enum GameMode { STAGE, INFINITE }
+public enum GameMode
+{
+    STAGE,
+    INFINITE,
+}
 
-public enum REWARDEDTYPE { STAGE, INFINITE }
+public enum REWARDEDTYPE
+{
+    STAGE,
+    INFINITE,
+}

@@ -22,7 +22,8 @@ public class GameSessionAnalyticController : MonoBehaviour
         var player = EventListenerCenter.GetPool("player");
         player.SubscribeUntilDestroy<bool>("isRunningLevel", gameObject, running =>
         {
-            if (running) GameEvents.StartGame(_gameMode.ToString(), _stageController.CurrentStage);
+            if (running)
+                GameEvents.StartGame(_gameMode.ToString(), _stageController.CurrentStage);
         });
         player.SubscribeUntilDestroy<bool>("die", gameObject, die =>
         {
@@ -32,7 +33,8 @@ public class GameSessionAnalyticController : MonoBehaviour
         });
         player.SubscribeUntilDestroy<bool>("haveWin", gameObject, win =>
         {
-            if (win) GameEvents.EndGame(COMPLETION_STATUS.COMPLETE, Score(), string.Empty);
+            if (win)
+                GameEvents.EndGame(COMPLETION_STATUS.COMPLETE, Score(), string.Empty);
         });
     }
 

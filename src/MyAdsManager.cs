@@ -24,7 +24,7 @@ public class MyAdsManager : MonoBehaviour
     public IPromise<bool> StartRewardedForShopProduct(ShopProduct product)
     {
         return AdsCenter.Instance.ShowRewarded("shop").Then<bool>(watched => watched
-            ? ShopController.UnlockProduct(product).Then(_ => true)
+            ? ShopController.UnlockProduct(product).Then(unlocked => true)
             : Promise<bool>.Resolved(false));
     }
 

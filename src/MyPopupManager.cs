@@ -16,9 +16,9 @@ public class MyPopupManager : MonoBehaviour
         Instance = this;
     }
 
-    public void GlobalDispPopup(GameObject go)
+    public void GlobalDispPopup(GameObject screen)
     {
-        go.SetActive(true);
+        screen.SetActive(true);
         var newSkins = _shopController.NewSkinList;
         if (newSkins.Count == 0) return;
         var skin = newSkins[0];

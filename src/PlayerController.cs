@@ -41,7 +41,7 @@ public class PlayerController : MonoBehaviour
 
         _listenerRef = new ListenerRef();
         EventDispatcher.Listen<bool>(_listenerRef, "restartGame",
-            _ => EventListenerCenter.GetPool("stageController").SetValueAndForceNotify("timeToRestart", true), gameObject);
+            restart => EventListenerCenter.GetPool("stageController").SetValueAndForceNotify("timeToRestart", true), gameObject);
     }
 
     private void Down(Vector2 pos)
@@ -59,7 +59,8 @@ public class PlayerController : MonoBehaviour
 
     private void Hold(Vector2 pos)
     {
-        if (_aiming) TotalSlowmoDuration += Time.unscaledDeltaTime;
+        if (_aiming)
+            TotalSlowmoDuration += Time.unscaledDeltaTime;
     }
 
     private void Up(Vector2 pos)
@@ -70,8 +71,8 @@ public class PlayerController : MonoBehaviour
         UserDataSaver.SetInt("totalSlowmoDurationMs", (int)(TotalSlowmoDuration * 1000f));
         if (IsDie || HaveWin) return;
         _dashOrigin = transform.position;
-        var dir = pos - _aimStart;
-        _velocity = dir == Vector2.zero ? Vector2.zero : dir.normalized * _dashSpeed;
+        var direction = pos - _aimStart;
+        _velocity = direction == Vector2.zero ? Vector2.zero : direction.normalized * _dashSpeed;
     }
 
     private void Update()
@@ -110,14 +111,18 @@ public class PlayerController : MonoBehaviour
         transform.position = _startPoint.position;
         _dashOrigin = _startPoint.position;
         _velocity = Vector2.zero;
-        IsRuningLevel = HaveWin = IsDie = _aiming = false;
+        IsRuningLevel = false;
+        HaveWin = false;
+        IsDie = false;
+        _aiming = false;
         _timeManager.StartNormalTime();
         EventListenerCenter.GetPool("player").SetValueAndForceNotify("isRunningLevel", false);
     }
 
     public void Revive()
     {
-        IsDie = IsRuningLevel = false;
+        IsDie = false;
+        IsRuningLevel = false;
         transform.position = _dashOrigin;
         _velocity = Vector2.zero;
         EventListenerCenter.GetPool("player").SetValueAndForceNotify("die", false);

@@ -52,8 +52,8 @@ public class SpawnerOverlay : MonoBehaviour
     {
         _generation++;
         _spawning = false;
-        foreach (var go in _spawned)
-            Destroy(go);
+        foreach (var pattern in _spawned)
+            Destroy(pattern);
         _spawned.Clear();
         _top = 0f;
     }
@@ -80,11 +80,11 @@ public class SpawnerOverlay : MonoBehaviour
 
     private void Spawn(GameObject prefab)
     {
-        var go = Instantiate(prefab, transform);
-        go.name = prefab.name;
-        go.transform.localPosition = new Vector3(0f, _top, 0f);
-        go.SetActive(true);
-        _spawned.Add(go);
+        var pattern = Instantiate(prefab, transform);
+        pattern.name = prefab.name;
+        pattern.transform.localPosition = new Vector3(0f, _top, 0f);
+        pattern.SetActive(true);
+        _spawned.Add(pattern);
         _top += _patternHeight;
     }
 }

@@ -60,10 +60,12 @@ public sealed class RuleTests : IDisposable
 
     List<string> Lines() => _out.ToString().Split('\n').Select(l => l.TrimEnd('\r')).ToList();
 
-    // The providers as the game starts them; one frame lets Tenjin's Start run.
+    // The providers as the game starts them, once a process (each Init adds them again); one frame lets Tenjin's Start run.
+    static bool _analyticsStarted;
     void StartAnalytics()
     {
-        AnalyticsCenter.Init();
+        if (!_analyticsStarted) AnalyticsCenter.Init();
+        _analyticsStarted = true;
         EngineLoop.Frame(0f);
         _out.GetStringBuilder().Clear();
     }

@@ -16,7 +16,7 @@ namespace AlreNor.Libs.JSON
         public JSONObject Add(string key, JSONNode value)
         {
             var node = value?.Node;
-            ((JsonObject)Node)[key] = node?.Parent is null ? node : node.DeepClone();
+            ((JsonObject)Node)[key] = node?.Parent == null ? node : node.DeepClone();
             return this;
         }
     }

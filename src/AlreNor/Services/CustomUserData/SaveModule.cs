@@ -3,7 +3,7 @@ namespace AlreNor.Services.CustomUserData
     // A named part of the saved user data; get it through UserDataSaver.AddModule.
     public abstract class SaveModule
     {
-        internal string Name;
+        internal string Name { get; set; }
 
         protected int GetInt(string key, int def)
         {

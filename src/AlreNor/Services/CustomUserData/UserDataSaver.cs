@@ -35,7 +35,8 @@ namespace AlreNor.Services.CustomUserData
         // Every caller asking for the same name shares one module.
         public static T AddModule<T>(string name) where T : SaveModule, new()
         {
-            if (_modules.TryGetValue(name, out var module))
+            SaveModule module;
+            if (_modules.TryGetValue(name, out module))
                 return (T)module;
             var created = new T { Name = name };
             _modules[name] = created;
@@ -45,14 +46,18 @@ namespace AlreNor.Services.CustomUserData
         internal static JSONObject Section(string name)
         {
             var section = Data[name]?.AsObject;
-            if (section is null)
-                Data.Add(name, section = new JSONObject());
+            if (section == null)
+            {
+                section = new JSONObject();
+                Data.Add(name, section);
+            }
             return section;
         }
 
         internal static int Read(JSONNode data, string key, int def)
         {
-            return data[key] is JSONNode value ? (int)value : def;
+            var value = data[key];
+            return value != null ? (int)value : def;
         }
     }
 }

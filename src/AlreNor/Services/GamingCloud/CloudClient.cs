@@ -14,7 +14,8 @@ namespace AlreNor.Services.GamingCloud
             try
             {
                 var answer = JSONNode.Parse(global::GamingCloudServer.CloudServer.Handle(route, (body ?? new JSONObject()).ToString()));
-                if (answer["error"] is JSONNode error)
+                var error = answer["error"];
+                if (error != null)
                     return Promise<JSONNode>.Rejected(new RequestException(route, error));
                 return Promise<JSONNode>.Resolved(answer);
             }

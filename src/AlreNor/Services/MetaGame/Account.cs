@@ -22,12 +22,10 @@ namespace AlreNor.Services.MetaGame
 
     public class Profile
     {
-        public string Name { get; }
         public bool IsAnonymous { get; }
 
         internal Profile(JSONNode json)
         {
-            Name = json["name"];
             IsAnonymous = json["anonymous"];
         }
     }

@@ -14,12 +14,7 @@ namespace AlreNor.Tools.Unity
         {
             get
             {
-                if (!_instance)
-                {
-                    var go = new GameObject("MainThreadRunner");
-                    DontDestroyOnLoad(go);
-                    _instance = go.AddComponent<MainThreadRunner>();
-                }
+                CreateIfMissing();
                 return _instance;
             }
         }
@@ -27,13 +22,21 @@ namespace AlreNor.Tools.Unity
         internal static void Post(Action action)
         {
             _queue.Enqueue(action);
-            _ = Instance;
+            CreateIfMissing();
+        }
+
+        private static void CreateIfMissing()
+        {
+            if (_instance) return;
+            var runner = new GameObject("MainThreadRunner");
+            DontDestroyOnLoad(runner);
+            _instance = runner.AddComponent<MainThreadRunner>();
         }
 
         private void Update()
         {
             // Only what was posted before this frame; later posts wait for the next one.
-            for (int n = _queue.Count; n > 0; n--)
+            for (int left = _queue.Count; left > 0; left--)
                 _queue.Dequeue()();
         }
     }

@@ -18,22 +18,15 @@ namespace AlreNor.Services.DevTools.Cache
             var path = PathOf(key);
             if (!File.Exists(path))
                 return null;
-            try
+            var text = File.ReadAllText(path);
+            int newline = text.IndexOf('\n');
+            long expiry = long.Parse(text.Substring(0, newline));
+            if (expiry != -1 && expiry < DateTimeOffset.UtcNow.ToUnixTimeSeconds())
             {
-                var parts = File.ReadAllText(path).Split('\n', 2);
-                long expiry = long.Parse(parts[0]);
-                if (expiry != -1 && expiry < DateTimeOffset.UtcNow.ToUnixTimeSeconds())
-                {
-                    File.Delete(path);
-                    return null;
-                }
-                return JSONNode.Parse(parts[1])?.AsObject;
-            }
-            catch (Exception e)
-            {
-                Debug.LogWarning("DataCache: unreadable " + key + ": " + e.Message);
+                File.Delete(path);
                 return null;
             }
+            return JSONNode.Parse(text.Substring(newline + 1))?.AsObject;
         }
 
         // Lifetime in seconds; -1 never expires.

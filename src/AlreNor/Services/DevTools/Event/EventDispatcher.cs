@@ -10,31 +10,36 @@ namespace AlreNor.Services.DevTools.Event
     {
         private class Listener
         {
-            public ListenerRef Ref;
             public Delegate Action;
             public GameObject Owner;
 
             // A destroyed owner compares equal to null; a listener without owner lives on.
-            public bool IsDead => Owner is not null && !Owner;
+            public bool IsDead => !ReferenceEquals(Owner, null) && !Owner;
         }
 
         private static readonly Dictionary<string, List<Listener>> _listeners = new Dictionary<string, List<Listener>>();
 
         public static void Listen<T>(ListenerRef listenerRef, string name, Action<T> action, GameObject owner = null)
         {
-            if (!_listeners.TryGetValue(name, out var list))
-                _listeners[name] = list = new List<Listener>();
-            list.Add(new Listener { Ref = listenerRef, Action = action, Owner = owner });
+            List<Listener> list;
+            if (!_listeners.TryGetValue(name, out list))
+            {
+                list = new List<Listener>();
+                _listeners[name] = list;
+            }
+            list.Add(new Listener { Action = action, Owner = owner });
         }
 
         public static void Trigger<T>(string name, T value)
         {
-            if (!_listeners.TryGetValue(name, out var list))
+            List<Listener> list;
+            if (!_listeners.TryGetValue(name, out list))
                 return;
             list.RemoveAll(l => l.IsDead);
             foreach (var listener in list.ToArray())
             {
-                if (!listener.IsDead && listener.Action is Action<T> action)
+                var action = listener.Action as Action<T>;
+                if (!listener.IsDead && action != null)
                     action(value);
             }
         }

@@ -4,20 +4,24 @@ using UnityEngine;
 
 namespace AlreNor.Services.DevTools.EventListener
 {
-    // Named pools of values, created on first request.
+    // Named pools of subscribers, created on first request.
     public static class EventListenerCenter
     {
         private static readonly Dictionary<string, EventListenerPool> _pools = new Dictionary<string, EventListenerPool>();
 
         public static EventListenerPool GetPool(string name)
         {
-            if (!_pools.TryGetValue(name, out var pool))
-                _pools[name] = pool = new EventListenerPool();
+            EventListenerPool pool;
+            if (!_pools.TryGetValue(name, out pool))
+            {
+                pool = new EventListenerPool();
+                _pools[name] = pool;
+            }
             return pool;
         }
     }
 
-    // Values by key, with subscribers that live as long as their GameObject.
+    // Subscribers by key, that live as long as their GameObject.
     public class EventListenerPool
     {
         private class Subscription
@@ -27,23 +31,22 @@ namespace AlreNor.Services.DevTools.EventListener
             public Delegate Action;
         }
 
-        private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
         private readonly List<Subscription> _subscriptions = new List<Subscription>();
 
-        // The stored value is not replayed: the first call comes with the next notification.
+        // A value notified earlier is not replayed: the first call comes with the next notification.
         public void SubscribeUntilDestroy<T>(string key, GameObject owner, Action<T> action)
         {
             _subscriptions.Add(new Subscription { Key = key, Owner = owner, Action = action });
         }
 
-        // Stores the value and notifies the key's subscribers, even when it did not change.
+        // Notifies the key's subscribers, even when the value did not change.
         public void SetValueAndForceNotify<T>(string key, T value)
         {
-            _values[key] = value;
             _subscriptions.RemoveAll(s => !s.Owner);
-            foreach (var s in _subscriptions.ToArray())
+            foreach (var subscription in _subscriptions.ToArray())
             {
-                if (s.Key == key && s.Owner && s.Action is Action<T> action)
+                var action = subscription.Action as Action<T>;
+                if (subscription.Key == key && subscription.Owner && action != null)
                     action(value);
             }
         }

@@ -11,8 +11,6 @@ namespace AlreNor.Services.ExternalServices.Analytics
 
         public static void Init()
         {
-            if (_providers.Count > 0)
-                return;
             var tenjin = new GameObject("TenjinProvider");
             GameObject.DontDestroyOnLoad(tenjin);
             _providers.Add(new FacebookAnalytics());

@@ -12,9 +12,13 @@ namespace AlreNor.Services.MetaGame.Shop
 
         internal static ShopProduct FromJson(JSONNode json)
         {
-            string id = json["id"];
-            if (!_products.TryGetValue(id, out var product))
-                _products[id] = product = new ShopProduct(id);
+            string productId = json["id"];
+            ShopProduct product;
+            if (!_products.TryGetValue(productId, out product))
+            {
+                product = new ShopProduct(productId);
+                _products[productId] = product;
+            }
             product.Update(json);
             return product;
         }

@@ -15,7 +15,7 @@ namespace AlreNor.Services.MetaGame.Shop
         public List<string> Tags { get; } = new List<string>();
         public bool IsOwned { get; internal set; }
         public bool Activated { get; internal set; }
-        internal string Category;
+        internal string Category { get; set; }
         private string _icon;
         private Sprite _sprite;
 
