@@ -31,7 +31,7 @@ public static class Program
         while ((line = Console.ReadLine()) != null)
         {
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0 || words[0].StartsWith("#")) continue;
+            if (words.Length == 0) continue;
             Console.WriteLine("> " + line.Trim());
             if (words[0] == "quit") break;
             try { Run(words); }
