@@ -21,8 +21,8 @@ public static class Program
         var screen = args.SkipWhile(a => a != "--screen").Skip(1).FirstOrDefault();
         if (screen != null)
         {
-            var wh = screen.Split('x');
-            Screen.SetResolution(int.Parse(wh[0]), int.Parse(wh[1]), true);
+            var size = screen.Split('x');
+            Screen.SetResolution(int.Parse(size[0]), int.Parse(size[1]), true);
         }
         Scenes.Register();
         SceneManager.LoadScene(Scenes.Game);
@@ -34,57 +34,99 @@ public static class Program
             if (words.Length == 0) continue;
             Console.WriteLine("> " + line.Trim());
             if (words[0] == "quit") break;
-            try { Run(words); }
-            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) { Console.WriteLine("bad command: " + line); }
+            try
+            {
+                Run(words);
+            }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+            {
+                Console.WriteLine("bad command: " + line);
+            }
         }
     }
 
-    static void Run(string[] w)
+    static void Run(string[] words)
     {
-        switch (w[0])
+        switch (words[0])
         {
             case "frame":
-                for (int i = w.Length > 1 ? int.Parse(w[1]) : 1; i > 0; i--) EngineLoop.Frame(FrameTime);
+                for (int i = words.Length > 1 ? int.Parse(words[1]) : 1; i > 0; i--)
+                {
+                    EngineLoop.Frame(FrameTime);
+                }
                 return;
-            case "down": Touch(LeanTouch.OnFingerDown, w, OverGui()); return;
-            case "hold": Touch(LeanTouch.OnFingerSet, w, false); return;
-            case "up": Touch(LeanTouch.OnFingerUp, w, false); return;
+            case "down":
+                Touch(LeanTouch.OnFingerDown, words, OverGui());
+                return;
+            case "hold":
+                Touch(LeanTouch.OnFingerSet, words, false);
+                return;
+            case "up":
+                Touch(LeanTouch.OnFingerUp, words, false);
+                return;
             case "click":
-                var button = Active(w[1]).Where(o => o.GetComponent<Button>() != null).Skip(w.Length > 2 ? int.Parse(w[2]) - 1 : 0).FirstOrDefault();
-                if (button == null) { Console.WriteLine("no active button " + w[1]); return; }
+                var button = Active(words[1]).Where(o => o.GetComponent<Button>() != null).Skip(words.Length > 2 ? int.Parse(words[2]) - 1 : 0).FirstOrDefault();
+                if (button == null)
+                {
+                    Console.WriteLine("no active button " + words[1]);
+                    return;
+                }
                 LeanTouch.OnFingerDown?.Invoke(new LeanFinger { IsOverGui = true });
                 button.GetComponent<Button>().onClick.Invoke();
                 break;
             case "key":
-                if (w[1] != "escape") { Console.WriteLine("unknown key " + w[1]); return; }
+                if (words[1] != "escape")
+                {
+                    Console.WriteLine("unknown key " + words[1]);
+                    return;
+                }
                 Input.PressKey(KeyCode.Escape);
                 break;
             case "network":
-                if (w[1] != "off" && w[1] != "on") { Console.WriteLine("unknown network " + w[1]); return; }
-                Application.internetReachability = w[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+                if (words[1] != "off" && words[1] != "on")
+                {
+                    Console.WriteLine("unknown network " + words[1]);
+                    return;
+                }
+                Application.internetReachability = words[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
                 break;
             case "app":
-                if (w[1] != "pause" && w[1] != "resume") { Console.WriteLine("unknown app " + w[1]); return; }
-                EngineLoop.ApplicationPause(w[1] == "pause");
+                if (words[1] != "pause" && words[1] != "resume")
+                {
+                    Console.WriteLine("unknown app " + words[1]);
+                    return;
+                }
+                EngineLoop.ApplicationPause(words[1] == "pause");
                 break;
             case "hit":
-                var other = Active(w[1]).FirstOrDefault();
-                if (other == null) { Console.WriteLine("no active object " + w[1]); return; }
+                var other = Active(words[1]).FirstOrDefault();
+                if (other == null)
+                {
+                    Console.WriteLine("no active object " + words[1]);
+                    return;
+                }
                 GameObject.Find("Player").SendMessage("OnCollisionEnter2D", new Collision2D(other));
                 break;
             case "gizmos":
-                foreach (var o in All().Where(o => o.activeInHierarchy)) o.SendMessage("OnDrawGizmos");
+                foreach (var obj in All().Where(o => o.activeInHierarchy))
+                {
+                    obj.SendMessage("OnDrawGizmos");
+                }
                 return;
-            case "show": Show(); return;
-            default: Console.WriteLine("unknown command " + w[0]); return;
+            case "show":
+                Show();
+                return;
+            default:
+                Console.WriteLine("unknown command " + words[0]);
+                return;
         }
         EngineLoop.Frame(FrameTime);
     }
 
-    static void Touch(Action<LeanFinger> handler, string[] w, bool overGui)
+    static void Touch(Action<LeanFinger> handler, string[] words, bool overGui)
     {
-        var at = new Vector2(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture));
-        handler?.Invoke(new LeanFinger { ScreenPosition = at, IsOverGui = overGui });
+        var position = new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
+        handler?.Invoke(new LeanFinger { ScreenPosition = position, IsOverGui = overGui });
         EngineLoop.Frame(FrameTime);
     }
 
@@ -97,15 +139,27 @@ public static class Program
     static IEnumerable<GameObject> All()
     {
         for (int i = 0; i < SceneManager.sceneCount; i++)
+        {
             foreach (var root in SceneManager.GetSceneAt(i).GetRootGameObjects())
-                foreach (var o in Tree(root)) yield return o;
+            {
+                foreach (var obj in Tree(root))
+                {
+                    yield return obj;
+                }
+            }
+        }
     }
 
-    static IEnumerable<GameObject> Tree(GameObject o)
+    static IEnumerable<GameObject> Tree(GameObject root)
     {
-        yield return o;
-        for (int i = 0; i < o.transform.childCount; i++)
-            foreach (var c in Tree(o.transform.GetChild(i).gameObject)) yield return c;
+        yield return root;
+        for (int i = 0; i < root.transform.childCount; i++)
+        {
+            foreach (var descendant in Tree(root.transform.GetChild(i).gameObject))
+            {
+                yield return descendant;
+            }
+        }
     }
 
     static IEnumerable<GameObject> Active(string name)
@@ -116,15 +170,18 @@ public static class Program
     static void Show()
     {
         var seen = new Dictionary<string, int>();
-        foreach (var o in All().Where(o => o.activeInHierarchy && o.transform is RectTransform))
+        foreach (var obj in All().Where(o => o.activeInHierarchy && o.transform is RectTransform))
         {
-            var text = o.GetComponent<Text>()?.text ?? o.GetComponent<TextMeshProUGUI>()?.text;
-            bool isButton = o.GetComponent<Button>() != null;
-            var snap = o.GetComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
-            if (snap != null) Console.WriteLine("page " + (snap.CurrentPage + 1) + " of " + snap._screensContainer.childCount);
+            var text = obj.GetComponent<Text>()?.text ?? obj.GetComponent<TextMeshProUGUI>()?.text;
+            bool isButton = obj.GetComponent<Button>() != null;
+            var snap = obj.GetComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
+            if (snap != null)
+            {
+                Console.WriteLine("page " + (snap.CurrentPage + 1) + " of " + snap._screensContainer.childCount);
+            }
             if (text == null && !isButton) continue;
-            seen[o.name] = seen.TryGetValue(o.name, out var n) ? n + 1 : 1;
-            Console.WriteLine((isButton ? "[" + o.name + (seen[o.name] > 1 ? " " + seen[o.name] : "") + "]" : o.name) + (text != null ? ": " + text : ""));
+            seen[obj.name] = seen.TryGetValue(obj.name, out int count) ? count + 1 : 1;
+            Console.WriteLine((isButton ? "[" + obj.name + (seen[obj.name] > 1 ? " " + seen[obj.name] : "") + "]" : obj.name) + (text != null ? ": " + text : ""));
         }
         var player = GameObject.Find("Player");
         var cam = Scenes.Camera;
