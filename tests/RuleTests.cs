@@ -197,6 +197,13 @@ public sealed class RuleTests : IDisposable
         Assert.Contains("[Tenjin] rt plain " + _id, lines);
         Assert.DoesNotContain(lines, l => l.StartsWith("Exception: "));
 
+        // An achievement's int count reaches the providers as a float value.
+        GameEvents.AchievementUnlocked("rt achievement " + _id, 3);
+        lines = Lines();
+        Assert.Contains("[Facebook] achievement unlocked 3 {name=rt achievement " + _id + "}", lines);
+        Assert.Contains("[GameAnalytics] design achievement unlocked 3", lines);
+        Assert.DoesNotContain(lines, l => l.StartsWith("Exception: "));
+
         // Facebook, the first provider, cannot cast a boxed int: logged, and the others still get the event.
         _out.GetStringBuilder().Clear();
         AnalyticsCenter.SendEvent("rt int " + _id, new Dictionary<string, object> { ["value"] = 2 });

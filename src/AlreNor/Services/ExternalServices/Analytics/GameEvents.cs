@@ -247,7 +247,7 @@ namespace AlreNor.Services.ExternalServices.Analytics
             AnalyticsCenter.SendEvent("achievement unlocked",
                                       new Dictionary<string, object>() {
                                           {"name", achievement},
-                                          {"value", value},
+                                          {"value", (float)value},
                                       });
         }
 

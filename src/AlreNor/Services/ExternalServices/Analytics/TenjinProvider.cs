@@ -4,8 +4,8 @@ using UnityEngine;
 namespace AlreNor.Services.ExternalServices.Analytics
 {
     /// <summary>
-    /// Set up in Start by Unity, not through Init, so the component must be in the scene before
-    /// events arrive.
+    /// Set up in Start by Unity, not through Init; until then it is not ready and gets no
+    /// events.
     /// </summary>
     public class TenjinProvider : MonoBehaviour, IAnalyticsProvider
     {
@@ -19,7 +19,7 @@ namespace AlreNor.Services.ExternalServices.Analytics
         {
         }
 
-        public bool IsReady => true;
+        public bool IsReady => TenjinInstance != null;
 
         void Start()
         {
@@ -66,7 +66,6 @@ namespace AlreNor.Services.ExternalServices.Analytics
             }
 			else
 			{
-				// TenjinInstance is null until Start has run, so early events throw.
 				TenjinInstance.SendEvent(key);
 			}
         }
