@@ -75,6 +75,11 @@ namespace DashValley.Ui.Shop
             {
                 Destroy(child);
             }
+            foreach (GameObject child in _paginationContainer.gameObject.GetChildren())
+            {
+                Destroy(child);
+            }
+            _shopPages.Clear();
             
             // Each entry checks all three types independently; a type matching none of them simply
             // creates no page.
@@ -135,8 +140,8 @@ namespace DashValley.Ui.Shop
         }
 
         /// <summary>
-        /// Each page clears and reloads its product components; the _shopPages list is never
-        /// cleared, so pages from an earlier Init stay in it.
+        /// Each page clears and reloads its product components; Init empties the _shopPages list
+        /// first, so only its own pages are in it.
         /// </summary>
         private void InitProductContainers()
         {
