@@ -49,6 +49,8 @@ public class MyUIController : MonoBehaviour
 	private ScoreSaveModule _scoreSave;
 
 	private bool _isInShop = false;
+
+	private IEnumerator _globalLoadingTimeout;
 	
 	private void Update()
 	{
@@ -139,9 +141,9 @@ public class MyUIController : MonoBehaviour
 				_inGameUI.SetActive(true);
 
 				int bestStage = _scoreSave.GetBestScore("stage");
-				// The tutorial stays up while the best stage is 10 or lower; StartInfinite and
-				// PlayerStartStage use strictly below 10.
-				_tuto.SetActive(bestStage <= 10);
+				// The tutorial stays up while the best stage is below 10, as in StartInfinite and
+				// PlayerStartStage.
+				_tuto.SetActive(bestStage < 10);
 			}
 		});
 		EventListenerCenter.GetPool("stage").SubscribeUntilDestroy<int>("stageIndex", base.gameObject, delegate (int stageIndex)
@@ -230,11 +232,14 @@ public class MyUIController : MonoBehaviour
 
 	public void DispGlobalLoading()
 	{
-		// Passing a fresh enumerator matches no running coroutine, so an earlier timeout keeps
-		// running and can hide the panel early.
-		StopCoroutine(GlobalLoadingTimeout());
+		// Stops the earlier timeout, so only the latest one can hide the panel.
+		if (_globalLoadingTimeout != null)
+		{
+			StopCoroutine(_globalLoadingTimeout);
+		}
 		_globalLoadingPanel.SetActive(true);
-		StartCoroutine(GlobalLoadingTimeout());
+		_globalLoadingTimeout = GlobalLoadingTimeout();
+		StartCoroutine(_globalLoadingTimeout);
 	}
 
 	private IEnumerator GlobalLoadingTimeout()
