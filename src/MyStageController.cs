@@ -87,7 +87,7 @@ public class MyStageController : MonoBehaviour
         var listenerRef = new ListenerRef();
         EventDispatcher.Listen<GameMode>(listenerRef, "setGameMode", SetGameMode);
 
-        EventListenerCenter.GetPool("player").SubscribeUntilDestroy<bool>("haveWin", base.gameObject, delegate (bool playerHaveWin)
+        EventListenerCenter.GetPool("player").SubscribeUntilDestroy<bool>("haveWin", gameObject, delegate (bool playerHaveWin)
         {
             UserDataSaver.Cache();
             if (playerHaveWin)
@@ -106,12 +106,12 @@ public class MyStageController : MonoBehaviour
         });
 
         // The bool payload is ignored; any "timeToRestart" notification restarts the current mode.
-        EventListenerCenter.GetPool("stageController").SubscribeUntilDestroy<bool>("timeToRestart", base.gameObject, delegate (bool _foo)
+        EventListenerCenter.GetPool("stageController").SubscribeUntilDestroy<bool>("timeToRestart", gameObject, delegate (bool _foo)
         {
             Restart();
         });
 
-        EventListenerCenter.GetPool("player").SubscribeUntilDestroy<bool>("die", base.gameObject, delegate (bool playerIsDie)
+        EventListenerCenter.GetPool("player").SubscribeUntilDestroy<bool>("die", gameObject, delegate (bool playerIsDie)
         {
             UserDataSaver.Cache();
             if (playerIsDie)

@@ -97,16 +97,16 @@ public class MyUIController : MonoBehaviour
 
 	private void Awake()
 	{
-		if (MyUIController.Instance != null)
+		if (Instance != null)
 		{
 			Debug.LogWarning("More than one instance of MyUIController found");
 			return;
 		}
 
-		MyUIController.Instance = this;
+		Instance = this;
 		_listenerRef = new ListenerRef();
 
-		_scoreSave = AlreNor.Services.CustomUserData.UserDataSaver.AddModule<ScoreSaveModule>("score");
+		_scoreSave = UserDataSaver.AddModule<ScoreSaveModule>("score");
 		EventDispatcher.Listen<GameMode>(_listenerRef, "setGameMode",
 			newGameMode => DispElementFromGameMode(newGameMode), null);
 		EventDispatcher.Listen<int>(_listenerRef, "newCurrentInfiniteScore", score => UpdateInfiniteScoreTexts(score));
@@ -124,11 +124,11 @@ public class MyUIController : MonoBehaviour
 				_soundButtonOff.ForEach(delegate (GameObject sb) { sb.SetActive(false); });
 			}
 		});
-		EventListenerCenter.GetPool("player").SubscribeUntilDestroy<bool>("finish", base.gameObject, delegate (bool foo)
+		EventListenerCenter.GetPool("player").SubscribeUntilDestroy<bool>("finish", gameObject, delegate (bool foo)
 		{
 			DispEndStageMenu();
 		});
-		EventListenerCenter.GetPool("player").SubscribeUntilDestroy<bool>("isRunningLevel", base.gameObject, delegate (bool playerIsRunningLevel)
+		EventListenerCenter.GetPool("player").SubscribeUntilDestroy<bool>("isRunningLevel", gameObject, delegate (bool playerIsRunningLevel)
 		{
 			if (playerIsRunningLevel)
 			{
@@ -146,11 +146,11 @@ public class MyUIController : MonoBehaviour
 				_tuto.SetActive(bestStage < 10);
 			}
 		});
-		EventListenerCenter.GetPool("stage").SubscribeUntilDestroy<int>("stageIndex", base.gameObject, delegate (int stageIndex)
+		EventListenerCenter.GetPool("stage").SubscribeUntilDestroy<int>("stageIndex", gameObject, delegate (int stageIndex)
 		{
 			UpdateLevelTexts(stageIndex);
 		});
-		EventListenerCenter.GetPool("player").SubscribeUntilDestroy<bool>("die", base.gameObject, delegate (bool playerIsDie)
+		EventListenerCenter.GetPool("player").SubscribeUntilDestroy<bool>("die", gameObject, delegate (bool playerIsDie)
 		{
 			if (playerIsDie)
 			{
@@ -177,7 +177,7 @@ public class MyUIController : MonoBehaviour
 		DisableAllMenu();
 		_cameraController.SetPlayingData();
 		int bestStage = _scoreSave.GetBestScore("stage");
-		_tuto.SetActive(value: (bestStage < 10));
+		_tuto.SetActive(bestStage < 10);
 	}
 
 	public void UpdateLevelTexts(int stageIndex)
@@ -200,10 +200,10 @@ public class MyUIController : MonoBehaviour
 
 	public void PlayerStartStage()
 	{
-		_mainMenu.SetActive(value: false);
+		_mainMenu.SetActive(false);
 		_inGameUI.SetActive(true);
 		int bestStage = _scoreSave.GetBestScore("stage");
-		_tuto.SetActive(value: (bestStage < 10));
+		_tuto.SetActive(bestStage < 10);
 		UpdateLevelTexts(_myStageController.CurrentStage);
 		_myStageController.InitStageCamera();
 	}
@@ -261,7 +261,7 @@ public class MyUIController : MonoBehaviour
 	{
 		DisableAllMenu();
 		_shopMenuController.Disp();
-		_tuto.SetActive(value: false);
+		_tuto.SetActive(false);
 		_isInShop = true;
 	}
 	
@@ -269,20 +269,20 @@ public class MyUIController : MonoBehaviour
 	{
 		DisableAllMenu();
 		_shopMenuController.Disp(sp);
-		_tuto.SetActive(value: false);
+		_tuto.SetActive(false);
 		_isInShop = true;
 	}
 
 	private void DisableAllMenu()
 	{
-		_mainMenu.SetActive(value: false);
-		_newSkinPopup.SetActive(value: false);
-		_endStageMenu.SetActive(value: false);
-		_pauseMenu.SetActive(value: false);
+		_mainMenu.SetActive(false);
+		_newSkinPopup.SetActive(false);
+		_endStageMenu.SetActive(false);
+		_pauseMenu.SetActive(false);
 		_shopMenuController.Hide();
-		_deathMenuController.SetActive(value: false);
-		_inGameUI.SetActive(value: false);
-		_tuto.SetActive(value: false);
+		_deathMenuController.SetActive(false);
+		_inGameUI.SetActive(false);
+		_tuto.SetActive(false);
 	}
 
 	public void SetPause(bool _isPaused)
@@ -290,18 +290,18 @@ public class MyUIController : MonoBehaviour
 		if (_isPaused)
 		{
 			_myTimeManager.SetPause();
-			_pauseMenu.SetActive(value: true);
-			_inGameUI.SetActive(value: false);
-			_tuto.SetActive(value: false);
+			_pauseMenu.SetActive(true);
+			_inGameUI.SetActive(false);
+			_tuto.SetActive(false);
 		}
 		else
 		{
 			_myTimeManager.UnsetPause();
-			_pauseMenu.SetActive(value: false);
-			_inGameUI.SetActive(value: true);
+			_pauseMenu.SetActive(false);
+			_inGameUI.SetActive(true);
 
 			int bestStage = _scoreSave.GetBestScore("stage");
-			_tuto.SetActive(value: (bestStage <= 10));
+			_tuto.SetActive(bestStage <= 10);
 		}
 	}
 
