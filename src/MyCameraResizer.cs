@@ -24,17 +24,17 @@ public class MyCameraResizer : MonoBehaviour {
 
         ratioClamp *= Coefficient;
 
-        var Proc = this.gameObject.GetComponent<Com.LuisPedroFonseca.ProCamera2D.ProCamera2D>();
+        var proCamera = this.gameObject.GetComponent<ProCamera2D>();
         // The offset scales either way.
-        Proc.CameraTargets[0].TargetOffset = Proc.CameraTargets[0].TargetOffset * ratioClamp ;
+        proCamera.CameraTargets[0].TargetOffset = proCamera.CameraTargets[0].TargetOffset * ratioClamp ;
 
         // The rest applies only when the screen is narrower than the design (after Coefficient),
         // widening the view and shrinking horizontal bounds.
         if (ratioClamp > 1)
         {
-            var prohNum = this.gameObject.GetComponent<ProCamera2DNumericBoundaries>();
-            prohNum.LeftBoundary /= ratioClamp;
-            prohNum.RightBoundary /= ratioClamp;
+            var numericBoundaries = this.gameObject.GetComponent<ProCamera2DNumericBoundaries>();
+            numericBoundaries.LeftBoundary /= ratioClamp;
+            numericBoundaries.RightBoundary /= ratioClamp;
 
             cam.ForEach(c => c.orthographicSize *= ratioClamp);
             inGameRectTransformElement.ForEach(rt => rt.sizeDelta *= ratioClamp);

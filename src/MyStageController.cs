@@ -106,7 +106,7 @@ public class MyStageController : MonoBehaviour
         });
 
         // The bool payload is ignored; any "timeToRestart" notification restarts the current mode.
-        EventListenerCenter.GetPool("stageController").SubscribeUntilDestroy<bool>("timeToRestart", gameObject, delegate (bool _foo)
+        EventListenerCenter.GetPool("stageController").SubscribeUntilDestroy<bool>("timeToRestart", gameObject, delegate (bool timeToRestart)
         {
             Restart();
         });
@@ -380,7 +380,7 @@ public class MyStageController : MonoBehaviour
 
     public void StartRewardedToRevive()
     {
-        _adsManager.StartRewarded().Then(delegate (bool foo)
+        _adsManager.StartRewarded().Then(delegate (bool watched)
         {
             Revive();
 

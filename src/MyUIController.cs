@@ -124,7 +124,7 @@ public class MyUIController : MonoBehaviour
 				_soundButtonOff.ForEach(delegate (GameObject sb) { sb.SetActive(false); });
 			}
 		});
-		EventListenerCenter.GetPool("player").SubscribeUntilDestroy<bool>("finish", gameObject, delegate (bool foo)
+		EventListenerCenter.GetPool("player").SubscribeUntilDestroy<bool>("finish", gameObject, delegate (bool finished)
 		{
 			DispEndStageMenu();
 		});

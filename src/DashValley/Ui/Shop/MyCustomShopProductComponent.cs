@@ -116,10 +116,10 @@ namespace DashValley.Ui.Shop
         /// </summary>
         public void Activate()
         {
-            ShopController.ActivateProduct(Product).Then(thing =>
+            ShopController.ActivateProduct(Product).Then(activated =>
             {
-                _playerSkinController.SetSkin(thing.ProductId);
-                _playerSkinController.SetPreviewSkin(thing.ProductId);
+                _playerSkinController.SetSkin(activated.ProductId);
+                _playerSkinController.SetPreviewSkin(activated.ProductId);
                 _myShopController.DrawAllShopProductComponent();
             }).Catch(err =>
             {
