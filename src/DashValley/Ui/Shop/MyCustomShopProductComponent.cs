@@ -40,7 +40,7 @@ namespace DashValley.Ui.Shop
             IsLastClicked = false;
             _myShopController = gameObject.GetComponentInParent<MyShopController>();
             _customShopPage = gameObject.GetComponentInParent<CustomShopPage>();
-            _playerSkinController = GameObject.Find("Player").gameObject.GetComponent<PlayerSkinController>();
+            _playerSkinController = GameObject.Find("Player").GetComponent<PlayerSkinController>();
             _playerParticleSystem = GameObject.Find("ParticleWave").GetComponent<ParticleSystem>();
             
             _button = gameObject.GetComponent<Button>();

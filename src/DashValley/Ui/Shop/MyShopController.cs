@@ -379,8 +379,7 @@ namespace DashValley.Ui.Shop
         
         private void InitProduct(ShopProduct product)
         {
-            var ShopProductGameObject = ShopProductPrefab;
-            var go = Instantiate(ShopProductGameObject, ProductsContainer.transform);
+            var go = Instantiate(ShopProductPrefab, ProductsContainer.transform);
 
             var shopProductComponent =
                 go.GetComponent<ShopProductComponent>();
@@ -443,8 +442,7 @@ namespace DashValley.Ui.Shop
         
         private void InitProduct(ShopProduct product)
         {
-            var ShopProductGameObject = ShopProductPrefab;
-            var go = Instantiate(ShopProductGameObject, ProductsContainer.transform);
+            var go = Instantiate(ShopProductPrefab, ProductsContainer.transform);
 
             var shopProductComponent =
                 go.GetComponent<ShopProductComponent>();

@@ -15,7 +15,7 @@ namespace AlreNor.Services.ExternalServices.Analytics
         public void Init()
         {
             // GameAnalytics needs a live component in the scene before Initialize.
-            var GA = new GameObject("GameAnalytics").AddComponent<GameAnalytics>();
+            new GameObject("GameAnalytics").AddComponent<GameAnalytics>();
             GameAnalytics.Initialize();
         }
 
