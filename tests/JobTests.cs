@@ -3,14 +3,14 @@ using Xunit;
 using static HostSession;
 
 /// <summary>
-/// One test a job of shared/GAPS.md section 7, each through the built host as a player would drive it.
+/// One test a job, each through the built host as a player would drive it.
 /// </summary>
 public class JobTests
 {
     static string Repeat(string commands, int times) => string.Concat(Enumerable.Repeat(commands + "; ", times));
 
     [Fact]
-    public void Job01_SecondStartShowsTheSavedStageOnTheMainMenu()
+    public void SecondStartShowsTheSavedStageOnTheMainMenu()
     {
         var data = NewDataFolder();
         Run("click Play; down 540 600; up 540 1400; frame 30; hit Finish; click Next", data);
@@ -20,7 +20,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job02_AimInSlowMotionDashBounceFinishAndNextStage()
+    public void AimInSlowMotionDashBounceFinishAndNextStage()
     {
         var s = Run("click Play; down 540 600; frame 60; show; up 740 1400; frame 10; show; hit Wall; frame 10; show; hit Finish; show; click Next; show");
         // One real second of aim at time scale 0.08 falls a few hundredths, not 4.9 units.
@@ -35,7 +35,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job03_DeathPanelRevivesByAdRestartsOrGoesHome()
+    public void DeathPanelRevivesByAdRestartsOrGoesHome()
     {
         var s = Run("click Play; down 540 600; up 540 1400; frame 20; hit Spike; show; click Revive; frame 30; show; hit Spike; click Restart; show; hit Spike; click Home; show");
         Assert.Contains("[Revive]", s.Shows[0]);
@@ -51,7 +51,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job04_EndlessSpawnsPatternsScoresAndKeepsTheBestScore()
+    public void EndlessSpawnsPatternsScoresAndKeepsTheBestScore()
     {
         var s = Run("click Endless; gizmos; " + Repeat("down 540 600; up 540 1400; frame 60", 14) + "show; gizmos; hit Spike; click Home; show");
         var gizmos = s.Output.Split("> gizmos").Skip(1).Select(g => Count(g, "WireSphere")).ToArray();
@@ -64,7 +64,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job05_PauseHoldsThePlayerResumeLetsItMove()
+    public void PauseHoldsThePlayerResumeLetsItMove()
     {
         var s = Run("click Play; down 540 600; up 540 1400; click Pause; show; frame 30; show; click Resume; frame 10; show");
         Assert.Contains("[Resume]", s.Shows[0]);
@@ -75,7 +75,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job06_BackKeyTogglesQuitPanelLeavesShopIsIgnoredMidRun()
+    public void BackKeyTogglesQuitPanelLeavesShopIsIgnoredMidRun()
     {
         var s = Run("key escape; show; key escape; show; click Shop; key escape; show; click Play; down 540 600; up 540 1400; key escape; show");
         Assert.Contains("Quit the game?", s.Shows[0]);
@@ -87,7 +87,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job07_SoundSwitchSwapsButtonsAndIsSaved()
+    public void SoundSwitchSwapsButtonsAndIsSaved()
     {
         var data = NewDataFolder();
         var first = Run("show; click Sound; show", data);
@@ -102,7 +102,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_ShopPagesByTagLockedTextAndDoubleClickPlays()
+    public void ShopPagesByTagLockedTextAndDoubleClickPlays()
     {
         var s = Run("click Shop; show; click ClassicSlot 2; show; click NoadsSlot; show; click ClassicSlot 1; show; click ClassicSlot 1; show");
         var shop = s.Shows[0];
@@ -123,7 +123,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job09_RewardedSkinWaitsForTheNetworkAndIsSelectedAfterItsAd()
+    public void RewardedSkinWaitsForTheNetworkAndIsSelectedAfterItsAd()
     {
         var s = Run("click Shop; network off; frame 40; click RewardedSlot 1; show; network on; frame 40; click RewardedSlot 1; show");
         Assert.Equal("AdLoading: Loading ad", LineAfter(s.Shows[0], "[RewardedSlot(Clone)]"));
@@ -135,7 +135,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_NoAdsPurchaseIsRefusedUnpaid()
+    public void NoAdsPurchaseIsRefusedUnpaid()
     {
         var s = Run("click Shop; click NoAds; show");
         Assert.Contains("[Store] purchase com.alrenor.dashvalley.noads: unpaid", s.Output);
@@ -145,7 +145,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_AchievementUnlocksSkinPopupShowsItInShop()
+    public void AchievementUnlocksSkinPopupShowsItInShop()
     {
         var s = Run("click Play; " + Repeat("down 540 600; hit Spike; click Restart", 4) + "show; click ShowInShop; show");
         Assert.Contains("Title: New skin!", s.Shows[0]);
@@ -156,7 +156,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_HubLoginThenAppsPageTabsAndClose()
+    public void HubLoginThenAppsPageTabsAndClose()
     {
         var s = Run("click Hub; frame 5; show; click Login; frame 30; show; click LoginTab; click Close; show");
         Assert.Contains("[Login]", s.Shows[0]);
@@ -173,7 +173,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13_FourProvidersGetEventsAttemptsCountAcrossRestartTenjinReconnectsOnResume()
+    public void FourProvidersGetEventsAttemptsCountAcrossRestartTenjinReconnectsOnResume()
     {
         var data = NewDataFolder();
         var first = Run("click Play; down 540 600; hit Spike", data).Output;
@@ -188,7 +188,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job14_CameraFollowsThePlayerUpAndResizesToTheScreen()
+    public void CameraFollowsThePlayerUpAndResizesToTheScreen()
     {
         var s = Run("show; click Play; down 540 600; up 540 1400; frame 30; show");
         var (home, up) = (s.Place(0), s.Place(1));
@@ -199,7 +199,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job15_GamesPlayedTextCountsGames()
+    public void GamesPlayedTextCountsGames()
     {
         var s = Run("show; click Play; down 540 600; click Pause; click Home; click Play; down 540 600; hit Spike; click Home; show");
         Assert.Contains("GamesPlayed: Games played: 0", s.Shows[0]);
@@ -207,7 +207,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job16_GizmosDrawPlayerAndPatternMarkers()
+    public void GizmosDrawPlayerAndPatternMarkers()
     {
         var output = Run("gizmos").Output;
         Assert.Contains("[Gizmos] WireSphere (0.00, 0.00, 0.00) radius 0.3", output);
